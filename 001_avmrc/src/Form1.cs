@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Security.Cryptography;
 using System.Text;
+using VMConnect;
 
 namespace avmrc
 {
@@ -86,7 +87,9 @@ namespace avmrc
 
                 // Hides this form so that only the progress window is visible.
                 WindowState = FormWindowState.Minimized;
-                ShowInTaskbar = false;
+                // Mono hangs when it recreates the handle of a minimized form, as ShowInTaskbar does.
+                if (Type.GetType("Mono.Runtime") == null)
+                    ShowInTaskbar = false;
                 
                 waitbox wbox = new waitbox();
                 wbox.Show();

@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace VMConnect
+{
+    static class NativeMethods
+    {
+        [DllImport("kernel32.dll")]
+        public static extern IntPtr LoadLibrary(string dllToLoad);
+
+        [DllImport("kernel32.dll")]
+        public static extern bool FreeLibrary(IntPtr hModule);
+    }
+}
