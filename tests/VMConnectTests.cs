@@ -30,9 +30,16 @@ namespace Tests
             return file;
         }
 
-        static string ReadLogon(TcpClient client)
+        /// <summary>Waits for VMConnect to connect and returns the line that it logs on with.</summary>
+        static string AcceptLogon(TcpListener host)
         {
-            return new StreamReader(client.GetStream()).ReadLine();
+            var accept = host.AcceptTcpClientAsync();
+            Assert.True(accept.Wait(30000), "VMConnect did not connect");
+            using (TcpClient session = accept.Result)
+            {
+                session.ReceiveTimeout = 30000;
+                return new StreamReader(session.GetStream()).ReadLine();
+            }
         }
 
         [Fact]
@@ -46,10 +53,8 @@ namespace Tests
             {
                 try
                 {
-                    using (TcpClient session = host.AcceptTcpClient())
-                        Assert.Equal("4C4C4544-VM01 CORP\\alice S3cr:t pw", ReadLogon(session));
-                    using (TcpClient session = host.AcceptTcpClient())
-                        Assert.Equal("4C4C4544-VM01 CORP\\alice S3cr:t pw", ReadLogon(session));
+                    Assert.Equal("4C4C4544-VM01 CORP\\alice S3cr:t pw", AcceptLogon(host));
+                    Assert.Equal("4C4C4544-VM01 CORP\\alice S3cr:t pw", AcceptLogon(host));
                     Assert.True(Programs.WaitFor(() => Programs.Log(dataHome).Contains("Trying to reconnect .. started")), Programs.Log(dataHome));
                 }
                 finally
