@@ -83,7 +83,7 @@ namespace Tests
 
             string output = Programs.Run(PdfPrinter, Path.GetTempPath(), "0", Queue, file);
 
-            Assert.Contains("PdfException", output);
+            Assert.Contains("Cannot load PDF file", output);
             Assert.False(File.Exists(file));
             Assert.Equal(before, Jobs("all"));
         }

@@ -29,7 +29,7 @@ namespace PdfiumViewer
             Native.FPDF_InitLibrary();
             IntPtr document = Native.FPDF_LoadDocument(path, null);
             if (document == IntPtr.Zero)
-                throw new PdfException("Cannot load PDF file " + path + " (pdfium error " + Native.FPDF_GetLastError() + ")");
+                throw new Exception("Cannot load PDF file " + path + " (pdfium error " + Native.FPDF_GetLastError() + ")");
             return new PdfDocument(document);
         }
 
@@ -56,12 +56,6 @@ namespace PdfiumViewer
                 this.owner = owner;
             }
 
-            protected override void OnBeginPrint(PrintEventArgs e)
-            {
-                pageIndex = 0;
-                base.OnBeginPrint(e);
-            }
-
             protected override void OnPrintPage(PrintPageEventArgs e)
             {
                 IntPtr page = Native.FPDF_LoadPage(owner.document, pageIndex);
@@ -84,13 +78,6 @@ namespace PdfiumViewer
                 e.HasMorePages = ++pageIndex < Native.FPDF_GetPageCount(owner.document);
                 base.OnPrintPage(e);
             }
-        }
-    }
-
-    public class PdfException : Exception
-    {
-        public PdfException(string message) : base(message)
-        {
         }
     }
 
