@@ -27,14 +27,16 @@ namespace Tests
         }
 
         [Fact]
-        public void GeneratedScriptHoldsTheQuotedValuesAndTheProgramExits()
+        public void GeneratedScriptHoldsTheQuotedValuesAndIsDeletedWhenTheProgramExits()
         {
             string file = ConnectionFile("viserverport:s:8443", "viserverplainpass:s:yes", "vifilegen:s:yes");
 
-            string output = Programs.Run(Avmrc, Programs.NewDataHome(), file);
+            string dataHome = Programs.NewDataHome();
+            string output = Programs.Run(Avmrc, dataHome, file);
 
             Assert.Contains("Connect-Viserver -server 'vcenter.example.test' -User 'o''brien@vsphere.local'  -Password 'pa''ss w0rd'  -Port '8443'", output);
             Assert.Contains("Open-VMConsoleWindow -VM 'Win10-VM'", output);
+            Assert.Empty(Directory.GetFiles(dataHome, "*.ps1", SearchOption.AllDirectories));
         }
 
         [Fact]

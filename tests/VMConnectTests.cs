@@ -23,9 +23,8 @@ namespace Tests
                 "disable wallpaper:i:1",
                 "disable full window drag:i:1",
                 "disable menu anims:i:1",
-                "disable themes:i:0",
-                "allow font smoothing:i:1",
-                "allow desktop composition:i:0"
+                // "disable themes" and "allow desktop composition" are left out, so they take their default.
+                "allow font smoothing:i:1"
             });
             return file;
         }

@@ -182,6 +182,7 @@ namespace avmrc
 
                     }
                 }
+                file.Close();
 		
                 Logger.Write("rdp parse done");
             }
@@ -326,13 +327,17 @@ namespace avmrc
                 // The mutex is held until PowerShell exits, so duplicate launches stay blocked for
                 // the whole script run.
                 p2.WaitForExit();
+                // The generated script can hold the password, so it goes once PowerShell is done with it.
+                if (powerpath.Length > 2)
+                    File.Delete(ps1path);
                 Logger.Write("launch done ");
                 Program._m.ReleaseMutex();
                 System.Windows.Forms.Application.Exit();
             }
             catch (Exception e1)
             {
-                Console.WriteLine("err run ps file :" + e1.Message);
+                Logger.Write("err run ps file :" + e1.Message);
+                System.Windows.Forms.Application.Exit();
             }
         }
     }

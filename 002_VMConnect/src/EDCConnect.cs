@@ -151,7 +151,7 @@ namespace VMConnect
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings8.RedirectClipboard = true;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings7.AuthenticationServiceClass = "Microsoft Virtual Console Service";
 
-                    axMsRdpClient8NotSafeForScripting1.AdvancedSettings6.AuthenticationLevel = 0;
+                    axMsRdpClient8NotSafeForScripting1.AdvancedSettings6.AuthenticationLevel = 2;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings8.EnableWindowsKey = 1;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings8.DisplayConnectionBar = true;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings8.Compress = 1;
@@ -166,13 +166,13 @@ namespace VMConnect
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings9.DisableRdpdr = 0;
 
                     int performanceFlags = 0;
-                    if (cmdtab["disable wallpaper"].ToString() == "1") performanceFlags |= TS_PERF_DISABLE_WALLPAPER;
+                    if (cmdtab["disable wallpaper"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_WALLPAPER;
 
-                   if (cmdtab["disable full window drag"].ToString() == "1") performanceFlags |= TS_PERF_DISABLE_FULLWINDOWDRAG;
-                    if (cmdtab["disable menu anims"].ToString() == "1") performanceFlags |= TS_PERF_DISABLE_MENUANIMATIONS;
-                    if (cmdtab["disable themes"].ToString() == "1") performanceFlags |= TS_PERF_DISABLE_THEMING;
-                    if (cmdtab["allow font smoothing"].ToString() == "1") performanceFlags |= TS_PERF_ENABLE_FONT_SMOOTHING;
-                    if (cmdtab["allow desktop composition"].ToString() == "1") performanceFlags |= TS_PERF_ENABLE_DESKTOP_COMPOSITION;
+                   if (cmdtab["disable full window drag"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_FULLWINDOWDRAG;
+                    if (cmdtab["disable menu anims"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_MENUANIMATIONS;
+                    if (cmdtab["disable themes"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_THEMING;
+                    if (cmdtab["allow font smoothing"]?.ToString() == "1") performanceFlags |= TS_PERF_ENABLE_FONT_SMOOTHING;
+                    if (cmdtab["allow desktop composition"]?.ToString() == "1") performanceFlags |= TS_PERF_ENABLE_DESKTOP_COMPOSITION;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings8.PerformanceFlags = performanceFlags;
 
                     int colorBpp = 24;
@@ -267,7 +267,7 @@ namespace VMConnect
                         if (dialogResult == DialogResult.Yes)
                         {
                             Logger.Write("relaunch vmc process");
-                            System.Diagnostics.Process.Start(Application.ExecutablePath, Environment.GetCommandLineArgs().ElementAt(1));
+                            System.Diagnostics.Process.Start(Application.ExecutablePath, "\"" + Environment.GetCommandLineArgs().ElementAt(1) + "\"");
                             Close();
 
 

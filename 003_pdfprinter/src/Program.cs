@@ -37,13 +37,14 @@ namespace pdfprinter
             // A non-numeric or missing mode parses to 0, which skips restoring and prints the file
             // as it is.
             int.TryParse(encKey, out kVal);
+            FileStream fsSource = null;
             try
             {
                 if (kVal == 1)
                 {
                     // FileShare.None keeps other processes from reading the file while it is only
                     // partly restored.
-                    FileStream fsSource = new FileStream(outputFile,
+                    fsSource = new FileStream(outputFile,
                     FileMode.Open, FileAccess.ReadWrite, FileShare.None);
                     long fileSize = fsSource.Length;
                     Console.Write("file size bytes\n");
@@ -130,6 +131,7 @@ namespace pdfprinter
             {
                 Console.Write(e);
                 Console.Write("\n");
+                fsSource?.Close();
                 // The file is deleted on failure as well, so a failed job leaves nothing behind
                 // and cannot be retried from the same file.
                 File.Delete(outputFile);
