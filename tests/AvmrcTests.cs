@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>Runs avmrc.exe with the powershell.exe stand-in from stubs/ on PATH.</summary>
     public class AvmrcTests
     {
-        static readonly string Avmrc = Programs.Exe("001_avmrc", "avmrc.exe");
+        static readonly string Avmrc = Programs.Exe("avmrc", "avmrc.exe");
 
         static string ConnectionFile(params string[] extraLines)
         {

@@ -11,7 +11,7 @@ namespace Tests
     public class PdfPrinterTests
     {
         const string Queue = "RemotePrinter";
-        static readonly string PdfPrinter = Programs.Exe("003_pdfprinter", "pdfprinter.exe");
+        static readonly string PdfPrinter = Programs.Exe("pdfprinter", "pdfprinter.exe");
 
         /// <summary>A PDF of two pages, each with a filled square.</summary>
         static byte[] TwoPagePdf()

@@ -8,7 +8,7 @@ namespace Tests
     /// <summary>Runs VMConnect.exe against a TcpListener that stands for the Hyper-V host.</summary>
     public class VMConnectTests
     {
-        static readonly string VMConnect = Programs.Exe("002_VMConnect", "VMConnect.exe");
+        static readonly string VMConnect = Programs.Exe("VMConnect", "VMConnect.exe");
 
         static string ConnectionFile(int port, bool withPcb)
         {

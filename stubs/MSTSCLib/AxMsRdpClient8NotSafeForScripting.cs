@@ -1,5 +1,5 @@
 // Stand-in for the Remote Desktop ActiveX control (AxMSTSCLib), which needs COM: the members that
-// 002_VMConnect uses. Connect opens a TCP connection to Server at AdvancedSettings2.RDPPort and sends
+// VMConnect uses. Connect opens a TCP connection to Server at AdvancedSettings2.RDPPort and sends
 // one line with the PCB, domain\user and password; the control then paints one line naming the
 // connection. The peer closing the connection is a lost connection (reason 2308).
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Remote Desktop control's interop types (MSTSCLib): the members that
-// 002_VMConnect uses.
+// VMConnect uses.
 namespace MSTSCLib
 {
     public interface IMsRdpClientNonScriptable7

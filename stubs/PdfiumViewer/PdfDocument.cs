@@ -1,5 +1,5 @@
 // Stand-in for the PdfiumViewer library, which NuGet does not serve: only the members that
-// 003_pdfprinter calls. It renders with pdfium from the bblanchon.PDFium.Linux package.
+// pdfprinter calls. It renders with pdfium from the bblanchon.PDFium.Linux package.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

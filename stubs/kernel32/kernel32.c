@@ -1,5 +1,5 @@
 /* Stand-in for Windows' kernel32.dll under Mono: the LoadLibrary and FreeLibrary that
-   002_VMConnect calls, over dlopen and dlclose. */
+   VMConnect calls, over dlopen and dlclose. */
 #include <dlfcn.h>
 
 void *LoadLibrary(const char *name)
