@@ -47,7 +47,7 @@ namespace VMConnect
             this.axMsRdpClient8NotSafeForScripting1.Visible = false;
             this.axMsRdpClient8NotSafeForScripting1.OnConnecting += new System.EventHandler(this.axMsRdpClient8NotSafeForScripting1_OnConnecting);
             this.axMsRdpClient8NotSafeForScripting1.OnConnected += new System.EventHandler(this.axMsRdpClient8NotSafeForScripting1_OnConnected);
-            this.axMsRdpClient8NotSafeForScripting1.OnDisconnected += new AxMSTSCLib.IMsTscAxEvents_OnDisconnectedEventHandler(this.axMsRdpClient9NotSafeForScripting1_OnDisconnected);
+            this.axMsRdpClient8NotSafeForScripting1.OnDisconnected += new AxMSTSCLib.IMsTscAxEvents_OnDisconnectedEventHandler(this.axMsRdpClient8NotSafeForScripting1_OnDisconnected);
             this.axMsRdpClient8NotSafeForScripting1.OnEnterFullScreenMode += new System.EventHandler(this.axMsRdpClient8NotSafeForScripting1_OnEnterFullScreenMode);
             this.axMsRdpClient8NotSafeForScripting1.OnLeaveFullScreenMode += new System.EventHandler(this.axMsRdpClient8NotSafeForScripting1_OnLeaveFullScreenMode);
             this.axMsRdpClient8NotSafeForScripting1.OnFatalError += new AxMSTSCLib.IMsTscAxEvents_OnFatalErrorEventHandler(this.axMsRdpClient8NotSafeForScripting1_OnFatalError);

@@ -207,8 +207,8 @@ namespace VMConnect
                     Ocx.NegotiateSecurityLayer = false;
                     Ocx.ClearTextPassword = CipherEncryptionHelper.Decrypt(cmdtab["accVMConnectPassword"].ToString());
                     MSTSCLib.IMsRdpExtendedSettings extendedSettings = (MSTSCLib.IMsRdpExtendedSettings)axMsRdpClient8NotSafeForScripting1.GetOcx();
-                    object valueValue = true;
-                    extendedSettings.set_Property("DisableCredentialsDelegation", ref valueValue);
+                    object disableDelegation = true;
+                    extendedSettings.set_Property("DisableCredentialsDelegation", ref disableDelegation);
 
 
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings2.RDPPort = PORT;
@@ -236,7 +236,7 @@ namespace VMConnect
 
         }
 
-        private void axMsRdpClient9NotSafeForScripting1_OnDisconnected(object sender, AxMSTSCLib.IMsTscAxEvents_OnDisconnectedEvent e)
+        private void axMsRdpClient8NotSafeForScripting1_OnDisconnected(object sender, AxMSTSCLib.IMsTscAxEvents_OnDisconnectedEvent e)
         {
             axMsRdpClient8NotSafeForScripting1.Visible = false;
             string eMsg = axMsRdpClient8NotSafeForScripting1.GetErrorDescription((uint)e.discReason,
