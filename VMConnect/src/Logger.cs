@@ -5,10 +5,10 @@ namespace VMConnect
 {
     class Logger
     {
-        private static readonly object obj = new object();
+        private static readonly object logLock = new object();
         public static void Write(string logMessage)
         {
-            lock (obj)
+            lock (logLock)
             {
                 string filePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 string fileName = filePath + "\\Welnetor\\edc\\softclient\\logs\\VMLauncher.log";

@@ -66,8 +66,8 @@ System.Windows.Forms.MessageBox.Show("VMLauncher version:  3.2.8.001","Version",
             }
             catch (Exception ex)
             {
-                System.Diagnostics.FileVersionInfo m = System.Diagnostics.FileVersionInfo.GetVersionInfo(@System.Environment.SystemDirectory + @"\mstsc.exe");
-                System.Windows.Forms.MessageBox.Show("Current RDP version " + m.ProductVersion + " is not supported.\nPlease upgrade RDP module.");
+                System.Diagnostics.FileVersionInfo mstscVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Environment.SystemDirectory + @"\mstsc.exe");
+                System.Windows.Forms.MessageBox.Show("Current RDP version " + mstscVersion.ProductVersion + " is not supported.\nPlease upgrade RDP module.");
                 Logger.Write("application exit coz problem:" + ex.ToString());
             }
 
