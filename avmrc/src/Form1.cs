@@ -103,7 +103,7 @@ namespace avmrc
 
         /// <summary>
         /// Returns true only if no mutex with this name is open yet. In that case it creates and
-        /// owns one in Program._m, which blocks a second launch for the same machine.
+        /// owns one in Program.launchMutex, which blocks a second launch for the same machine.
         /// </summary>
         static bool IsFresh(string name)
         {
@@ -113,7 +113,7 @@ namespace avmrc
             }
             catch
             {
-                Program._m = new System.Threading.Mutex(true, name);
+                Program.launchMutex = new System.Threading.Mutex(true, name);
                 return true;
             }
             return false;
@@ -122,12 +122,12 @@ namespace avmrc
         {
             string line;
             string ip = "";
-            string xun = "";
-            string xlp = "";
+            string userName = "";
+            string password = "";
             string pcbname = "";
             string viserverport = "";
             string viserverplainpass = "";
-            string powerpath = "";
+            string viFileGen = "";
             string powerargs = "";
 
             string psPath = Environment.SystemDirectory + "\\WindowsPowerShell\\v1.0\\powershell.exe";
@@ -160,11 +160,11 @@ namespace avmrc
                         }
                         if (parts.ElementAt(0) == "accVMConnectPassword")
                         {
-                            xlp = CipherEncryptionHelper.Decrypt(parts[2].Trim());
+                            password = CipherEncryptionHelper.Decrypt(parts[2].Trim());
                         }
                         if (parts.ElementAt(0) == "username")
                         {
-                            xun = parts[2].Trim();
+                            userName = parts[2].Trim();
                         }
                         if (parts.ElementAt(0) == "viserverport")
                         {
@@ -177,7 +177,7 @@ namespace avmrc
 
                         if (parts.ElementAt(0) == "vifilegen")
                         {
-                            powerpath = parts[2].Trim();
+                            viFileGen = parts[2].Trim();
                         }
 
                     }
@@ -209,7 +209,7 @@ namespace avmrc
 
             // A vifilegen value longer than 2 characters selects a generated script. Otherwise the
             // bundled edcvmrc.ps1 next to the exe gets the values as arguments.
-            if (powerpath.Length > 2)
+            if (viFileGen.Length > 2)
             {
 
                 Logger.Write("Method: ps file generation ");
@@ -235,25 +235,25 @@ namespace avmrc
                     using (StreamWriter outputFile = new StreamWriter(ps1path))
                     {
                         Logger.Write("writing ps file");
-                        string ct = "";
+                        string script = "";
 
 
-                        ct = ct + "$hcode = [Runtime.InteropServices.Marshal]::PtrToStringAuto([Runtime.InteropServices.Marshal]::SecureStringToBSTR((ConvertTo-SecureString \"" + Encrypt(xlp) + "\")))\n";
-                        ct = ct + "Connect-Viserver -server " + PsQuote(ip) + " -User " + PsQuote(xun) + " ";
+                        script = script + "$hcode = [Runtime.InteropServices.Marshal]::PtrToStringAuto([Runtime.InteropServices.Marshal]::SecureStringToBSTR((ConvertTo-SecureString \"" + Encrypt(password) + "\")))\n";
+                        script = script + "Connect-Viserver -server " + PsQuote(ip) + " -User " + PsQuote(userName) + " ";
 
-                        Logger.Write("   ps with " + ip + " for " + xun);
+                        Logger.Write("   ps with " + ip + " for " + userName);
 
                         // A viserverplainpass value of 2 or more characters puts the password into
                         // the script as a literal. Otherwise $hcode decodes the DPAPI string when
                         // the script runs.
                         if (viserverplainpass.Length > 1)
                         {
-                            ct = ct + " -Password " + PsQuote(xlp) + " ";
+                            script = script + " -Password " + PsQuote(password) + " ";
                             Logger.Write("   ps with plain pass");
                         }
                         else
                         {
-                            ct = ct + " -Password $hcode ";
+                            script = script + " -Password $hcode ";
                             Logger.Write("   ps with encoded pass");
                         }
 
@@ -261,29 +261,29 @@ namespace avmrc
                         // When the port is left out, PowerCLI uses its default.
                         if (viserverport.Length > 1)
                         {
-                            ct = ct + " -Port " + PsQuote(viserverport) + " ";
+                            script = script + " -Port " + PsQuote(viserverport) + " ";
                             Logger.Write("   ps with port " + viserverport);
                         }
                         else
                         {
-                            ct = ct + " ";
+                            script = script + " ";
                             Logger.Write("   ps with default port(443)");
                         }
 
-                        ct = ct + " " + "\n";
+                        script = script + " " + "\n";
                         Logger.Write("   ps with vmid " + pcbname);
-                        ct = ct + "Open-VMConsoleWindow -VM " + PsQuote(pcbname) + "\n";
+                        script = script + "Open-VMConsoleWindow -VM " + PsQuote(pcbname) + "\n";
                         // Waits for the console window, brings it to the front, then sends
                         // Ctrl+Alt+Enter (^ is Ctrl, % is Alt, ~ is Enter).
-                        ct = ct + "$wshell = New-Object -ComObject wscript.shell;\n";
-                        ct = ct + "Sleep 5\n";
-                        ct = ct + "$wshell.AppActivate('VMWare Remote Control')\n";
-                        ct = ct + "Sleep 5\n";
-                        ct = ct + "$wshell.SendKeys('^%~')";
-                        ct = ct + "\n";
+                        script = script + "$wshell = New-Object -ComObject wscript.shell;\n";
+                        script = script + "Sleep 5\n";
+                        script = script + "$wshell.AppActivate('VMWare Remote Control')\n";
+                        script = script + "Sleep 5\n";
+                        script = script + "$wshell.SendKeys('^%~')";
+                        script = script + "\n";
 
 
-                        outputFile.WriteLine(ct);
+                        outputFile.WriteLine(script);
                         Logger.Write("   pswrite complete");
                     }
                 }
@@ -305,10 +305,10 @@ namespace avmrc
                 if (viserverport.Length == 0)
                     viserverport = "443";
 
-                string encpass = Encrypt(xlp);
+                string encpass = Encrypt(password);
                 // The argument order is ip, machine, user, port, encrypted password. The hex
                 // password needs only single quotes.
-                ps1path = ps1path + " " + PsArg(ip) + "  " + PsArg(pcbname) + " " + PsArg(xun) + " " + PsArg(viserverport) + " '" + encpass + "'";
+                ps1path = ps1path + " " + PsArg(ip) + "  " + PsArg(pcbname) + " " + PsArg(userName) + " " + PsArg(viserverport) + " '" + encpass + "'";
 
                 powerargs = powerstart + " " + ps1path;
                 Logger.Write(" ps file with arg " + powerargs.Replace(encpass, "****"));
@@ -316,22 +316,22 @@ namespace avmrc
 
             try
             {
-                Process p2 = new Process();
-                p2.StartInfo.UseShellExecute = false;
+                Process powerShell = new Process();
+                powerShell.StartInfo.UseShellExecute = false;
 
                 Logger.Write("launch ps file " );
-                p2.StartInfo.FileName = psPath;
-                p2.StartInfo.Arguments = powerargs;
-                p2.StartInfo.CreateNoWindow = true;
-                p2.Start();
+                powerShell.StartInfo.FileName = psPath;
+                powerShell.StartInfo.Arguments = powerargs;
+                powerShell.StartInfo.CreateNoWindow = true;
+                powerShell.Start();
                 // The mutex is held until PowerShell exits, so duplicate launches stay blocked for
                 // the whole script run.
-                p2.WaitForExit();
+                powerShell.WaitForExit();
                 // The generated script can hold the password, so it goes once PowerShell is done with it.
-                if (powerpath.Length > 2)
+                if (viFileGen.Length > 2)
                     File.Delete(ps1path);
                 Logger.Write("launch done ");
-                Program._m.ReleaseMutex();
+                Program.launchMutex.ReleaseMutex();
                 System.Windows.Forms.Application.Exit();
             }
             catch (Exception e1)

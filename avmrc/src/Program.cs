@@ -8,7 +8,7 @@ namespace avmrc
         /// <summary>
         /// Keeps the launch mutex referenced for the process lifetime, so other launches see it.
         /// </summary>
-        internal static System.Threading.Mutex _m;
+        internal static System.Threading.Mutex launchMutex;
         /// <summary>
         /// The main entry point for the application.
         /// </summary>
