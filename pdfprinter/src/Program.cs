@@ -29,18 +29,18 @@ namespace pdfprinter
             Console.Write("\n");
             Console.Write(args[2]);
             Console.Write("\n");
-            string encKey = string.Copy(args[0]);
-            string printerName = string.Copy(args[1]);
-            string outputFile = string.Copy(args[2]);
-            int kVal = 0;
+            string modeText = args[0];
+            string printerName = args[1];
+            string outputFile = args[2];
+            int mode = 0;
 
             // A non-numeric or missing mode parses to 0, which skips restoring and prints the file
             // as it is.
-            int.TryParse(encKey, out kVal);
+            int.TryParse(modeText, out mode);
             FileStream fsSource = null;
             try
             {
-                if (kVal == 1)
+                if (mode == 1)
                 {
                     // FileShare.None keeps other processes from reading the file while it is only
                     // partly restored.
@@ -49,24 +49,24 @@ namespace pdfprinter
                     long fileSize = fsSource.Length;
                     Console.Write("file size bytes\n");
                     Console.Write(fileSize);
-                    byte[] encBytes = new Byte[1];
+                    byte[] lengthByte = new Byte[1];
 
                     // seek to -1 location
                     fsSource.Seek(fileSize - 1, SeekOrigin.Begin);
-                    fsSource.Read(encBytes, 0, 1);
+                    fsSource.Read(lengthByte, 0, 1);
                     Console.Write("\nencyrpted bytes\n");
-                    Console.Write((int)encBytes[0]);
+                    Console.Write(lengthByte[0]);
                     // The last byte of the file gives the block length N (0 to 255); N bytes at
                     // the start and N bytes just before the last byte are bitwise inverted.
                     // Example: a 1000-byte file ending in 16 restores bytes 0 to 15 and 983 to
                     // 998, then drops byte 999.
-                    byte[] fileBytes = new Byte[(int)encBytes[0]];
+                    byte[] fileBytes = new Byte[lengthByte[0]];
                     long offset = 0;
                     Console.Write("\nseek to 0\n");
                     fsSource.Seek(0, SeekOrigin.Begin);
                     Console.Write("read buffer\n");
-                    fsSource.Read(fileBytes, 0, (int)encBytes[0]);
-                    for (; offset < encBytes[0]; offset++)
+                    fsSource.Read(fileBytes, 0, lengthByte[0]);
+                    for (; offset < lengthByte[0]; offset++)
                     {
                         fileBytes[offset] = (byte)~fileBytes[offset];
                     }
@@ -74,28 +74,28 @@ namespace pdfprinter
                     Console.Write("\nseek to 0\n");
                     fsSource.Seek(0, SeekOrigin.Begin);
                     Console.Write("seed back\n");
-                    Console.Write((int)encBytes[0]);
-                    fsSource.Write(fileBytes, 0, (int)encBytes[0]);
+                    Console.Write(lengthByte[0]);
+                    fsSource.Write(fileBytes, 0, lengthByte[0]);
                     Console.Write("seek to \n");
-                    Console.Write(fileSize - 1 - encBytes[0]);
+                    Console.Write(fileSize - 1 - lengthByte[0]);
                     // The tail block ends just before the length byte, so it starts at fileSize -
                     // 1 - N; the length byte itself is never inverted.
-                    fsSource.Seek(fileSize - 1 - encBytes[0], SeekOrigin.Begin);
+                    fsSource.Seek(fileSize - 1 - lengthByte[0], SeekOrigin.Begin);
 
                     // set back the offset from the file size
                     Console.Write("\nread buffer\n");
-                    fsSource.Read(fileBytes, 0, (int)encBytes[0]);
-                    for (offset = 0; offset < encBytes[0]; offset++)
+                    fsSource.Read(fileBytes, 0, lengthByte[0]);
+                    for (offset = 0; offset < lengthByte[0]; offset++)
                     {
                         fileBytes[offset] = (byte)~fileBytes[offset];
                     }
                     Console.Write("buffer decoded\n");
                     Console.Write("seek to \n");
-                    Console.Write(fileSize - 1 - encBytes[0]);
-                    fsSource.Seek(fileSize - 1 - encBytes[0], SeekOrigin.Begin);
+                    Console.Write(fileSize - 1 - lengthByte[0]);
+                    fsSource.Seek(fileSize - 1 - lengthByte[0], SeekOrigin.Begin);
                     Console.Write("seed back\n");
-                    Console.Write((int)encBytes[0]);
-                    fsSource.Write(fileBytes, 0, (int)encBytes[0]);
+                    Console.Write(lengthByte[0]);
+                    fsSource.Write(fileBytes, 0, lengthByte[0]);
 
                     // remove last 1 bytes
                     Console.Write("set length\n");
