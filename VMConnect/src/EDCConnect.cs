@@ -165,7 +165,7 @@ namespace VMConnect
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings9.NetworkConnectionType = 6;
                     axMsRdpClient8NotSafeForScripting1.AdvancedSettings9.DisableRdpdr = 0;
 
-                    int performanceFlags = 0;
+                    int performanceFlags = TS_PERF_DISABLE_NOTHING;
                     if (cmdtab["disable wallpaper"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_WALLPAPER;
 
                    if (cmdtab["disable full window drag"]?.ToString() == "1") performanceFlags |= TS_PERF_DISABLE_FULLWINDOWDRAG;
@@ -225,7 +225,7 @@ namespace VMConnect
                     string message = "Failed to launch console session.\nPlease contact your administrator or upgrade to Remote Desktop Protocol 8.";
                     string title = "Connection Error";
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
-                    DialogResult result = MessageBox.Show(message, title, buttons, MessageBoxIcon.Warning);
+                    MessageBox.Show(message, title, buttons, MessageBoxIcon.Warning);
                     Application.Exit();
                 }
 
